@@ -20,6 +20,12 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
 
     #endregion // Clas members
 
+    public swCPropsInterface(wfxCPropsInterface* wfxInterface, HWND__* hostedHWnd)
+    {
+        m_wfxInterface = wfxInterface;
+        m_hostedHWnd = hostedHWnd;
+    }
+
     /// <summary>
     /// Returns 0 when no sheet exists, so callers cannot tell "no sheet" from a page context of 0.
     /// </summary>
