@@ -1,10 +1,6 @@
 using System;
 
-/// <summary>
-/// The host's part: opens a document, makes the window, the native page, the bridge and the sheet,
-/// loads the part template named first, saves the name=value pairs that follow as a user would
-/// type them, and prints each property as the bridge reads it back from the document.
-/// </summary>
+// The host's part: loads a part template, saves name=value pairs and reads them back.
 internal static unsafe class Program
 {
     private static int Main(string[] args)

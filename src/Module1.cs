@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The native page's members that the bridge's ISwSession members call; they work on the host's
-/// documents: the active one, or every selected one.
+/// The native page's members that the bridge calls; they work on the host's documents.
 /// </summary>
 // ReSharper disable once CheckNamespace
 public static unsafe partial class Module1
 {
-    public static bool bv(wfxCPropsInterface* page, string strProp, bool bFromActiveConfig, int valueType,
-        ref string unresolvedValOut, ref string resolvedValOut)
+    public static bool bv(wfxCPropsInterface* page, string strProp, bool bFromActiveConfig, int valueType, ref string unresolvedValOut, ref string resolvedValOut)
     {
         Doc doc = Host.Docs[0];
         bool found = doc.props(bFromActiveConfig).TryGetValue(strProp, out string value);
@@ -26,8 +24,7 @@ public static unsafe partial class Module1
         return resolved;
     }
 
-    public static void cg(wfxCPropsInterface* page, string propName, bool bFromActiveConfig, List<string> propVals,
-        List<string> propUnresolvedVals, ref bool bAllAreSame)
+    public static void cg(wfxCPropsInterface* page, string propName, bool bFromActiveConfig, List<string> propVals, List<string> propUnresolvedVals, ref bool bAllAreSame)
     {
         foreach (Doc doc in Host.Selected)
         {
@@ -38,11 +35,8 @@ public static unsafe partial class Module1
         bAllAreSame = propVals.Distinct().Count() < 2;
     }
 
-    public static void ch(wfxCPropsInterface* page, string propName, bool bFromActiveConfig, int valTypeIn,
-        List<string> propVals, ref bool bAllAreSame)
-    {
-        cg(page, propName, bFromActiveConfig, propVals, null, ref bAllAreSame);
-    }
+    public static void ch(wfxCPropsInterface* page, string propName, bool bFromActiveConfig, int valTypeIn, List<string> propVals, ref bool bAllAreSame)
+        => cg(page, propName, bFromActiveConfig, propVals, null, ref bAllAreSame);
 
     public static bool ck(wfxCPropsInterface* page) => Environment.Is64BitProcess;
 
@@ -58,28 +52,20 @@ public static unsafe partial class Module1
     }
 
     public static void bx(wfxCPropsInterface* page, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
-    {
-        set(Host.Docs.Take(1), propNames, propVals, applyTo);
-    }
+        => set(Host.Docs.Take(1), propNames, propVals, applyTo);
 
     public static void bz(wfxCPropsInterface* page, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
-    {
-        set(Host.Selected, propNames, propVals, applyTo);
-    }
+        => set(Host.Selected, propNames, propVals, applyTo);
 
     public static void ca(wfxCPropsInterface* page) => Host.Show("file properties");
 
     public static void cf(wfxCPropsInterface* page, int x, int y) => Host.Show($"material at {x}, {y}");
 
     public static void ci(wfxCPropsInterface* page, List<string> docNames)
-    {
-        docNames.AddRange(Host.Selected.Select(doc => doc.Name));
-    }
+        => docNames.AddRange(Host.Selected.Select(doc => doc.Name));
 
     public static void cj(wfxCPropsInterface* page, string dbPathStr, string queryStr, List<string> itemNames)
-    {
-        Host.Query(dbPathStr, queryStr, itemNames);
-    }
+        => Host.Query(dbPathStr, queryStr, itemNames);
 
     public static void cl(wfxCPropsInterface* page, bool bIsMultiMode)
     {
@@ -96,9 +82,7 @@ public static unsafe partial class Module1
     }
 
     public static string co(wfxCPropsInterface* page, string nameIn)
-    {
-        return Host.Translations.TryGetValue(nameIn, out string translated) ? translated : nameIn;
-    }
+        => Host.Translations.TryGetValue(nameIn, out string translated) ? translated : nameIn;
 
     public static void cb(wfxCPropsInterface* page) => Host.Show("pane builder");
 

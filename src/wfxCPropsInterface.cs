@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// The host's native custom-properties page; the bridge only hands a pointer to it on to Module1.
+/// The host's native custom-properties page, handed on to Module1.
 /// </summary>
 // ReSharper disable once CheckNamespace
 [NativeCppClass]

@@ -1,11 +1,9 @@
-// Stand-in for the host CAD program: its open documents (the active one first; in multi mode every
-// open one is selected), translations, the dialogs it was asked to show and how the user answers,
-// dimension selections, page refreshes, and the Access database engine, run here with SQLite.
+// Stand-in for the host CAD program: documents (the active one first; in multi mode all are
+// selected), translations, dialogs, page refreshes and the Access database engine, run with SQLite.
 using System.Collections.Generic;
 using System.Linq;
 using Mono.Data.Sqlite;
 
-// ReSharper disable once CheckNamespace
 public class Doc
 {
     public string Name, Template;
@@ -16,9 +14,7 @@ public class Doc
 
     public Dictionary<string, string> props(bool activeConfig) => activeConfig ? ConfigProps : Props;
 
-    /// <summary>
-    /// A value that names a dimension resolves to that dimension's value.
-    /// </summary>
+    // A value that names a dimension resolves to its value.
     public string resolve(string value) => Dims.TryGetValue(value, out string dim) ? dim : value;
 }
 
@@ -46,9 +42,6 @@ public static class Host
 
     public static IEnumerable<Doc> Selected => MultiMode ? Docs : Docs.Take(1);
 
-    /// <summary>
-    /// Shows a dialog and gives back the user's answer.
-    /// </summary>
     public static bool Show(string dialog)
     {
         Shown.Add(dialog);
@@ -60,13 +53,10 @@ public static class Host
         using (SqliteConnection connection = new SqliteConnection("Data Source=" + dbPath))
         {
             connection.Open();
-            using (SqliteCommand command = new SqliteCommand(query, connection))
-            using (SqliteDataReader reader = command.ExecuteReader())
+            SqliteDataReader reader = new SqliteCommand(query, connection).ExecuteReader();
+            while (reader.Read())
             {
-                while (reader.Read())
-                {
-                    firstColumn.Add(reader[0].ToString());
-                }
+                firstColumn.Add(reader[0].ToString());
             }
         }
     }

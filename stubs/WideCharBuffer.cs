@@ -15,7 +15,6 @@ public unsafe struct WideCharBuffer
 }
 }
 
-// ReSharper disable once CheckNamespace
 public static unsafe partial class Module1
 {
     public static void er(ATL.NativeString* self, ATL.NativeString* other)

@@ -1,7 +1,6 @@
 // Stand-in for the native window and the window calls: a window is alive or destroyed, shown or
 // hidden, and Focused shows which one has the focus.
 
-// ReSharper disable once CheckNamespace
 public struct HWND__
 {
     public bool Destroyed, Hidden;
@@ -15,10 +14,5 @@ public static unsafe partial class Module1
 
     public static int IsWindowVisible(HWND__* hWnd) => hWnd->Hidden ? 0 : 1;
 
-    public static HWND__* SetFocus(HWND__* hWnd)
-    {
-        HWND__* previous = Focused;
-        Focused = hWnd;
-        return previous;
-    }
+    public static void SetFocus(HWND__* hWnd) => Focused = hWnd;
 }

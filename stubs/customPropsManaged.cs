@@ -1,6 +1,5 @@
-// Stand-in for the host's managed property sheet (a WPF sheet, not rebuilt here): it keeps what it
-// was last told to show and the fields a user filled in, and saves and reloads them through its
-// session.
+// Stand-in for the host's WPF property sheet: it keeps what it was last told to show and the fields
+// a user filled in, and saves and reloads them through its session.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -76,9 +75,7 @@ public class wpfCustomPropsSheet
     public void garbageCollect() => GC.Collect();
     public void setTextBoxWithFocusToNull() => Focus = null;
 
-    /// <summary>
-    /// What a user does in a field: it gets the focus and the text.
-    /// </summary>
+    // A user types into a field, which gets the focus.
     public void type(string name, string text) => Fields.Add(Focus = new Field { Name = name, Text = text });
 
     public bool onProcessDimSelected(string dimName)
@@ -126,9 +123,7 @@ public static class customPropsSheetCreator
 
     public static wpfCustomPropsSheet getSheet() => s_sheet;
 
-    /// <summary>
-    /// The host's call: creates the one sheet with the session it reads and writes through.
-    /// </summary>
+    // The host creates the one sheet with its session.
     public static wpfCustomPropsSheet createSheet(ISwSession session) => s_sheet = new wpfCustomPropsSheet { Session = session };
 
     public static void closeSheet() => s_sheet = null;
