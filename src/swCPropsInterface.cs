@@ -64,7 +64,7 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
         customPropsManaged.wpfCustomPropsSheet sheet = customPropsManaged.customPropsSheetCreator.getSheet();
         if (sheet != null)
         {
-            bool showBtn = ((showButton == 0) ? false : true);
+            bool showBtn = showButton != 0;
             // The native buffer is copied here, so the sheet holds no pointer into native memory
             // after this call.
             string tmpMsg = new string(Module1.eq((ATL.WideCharBuffer*)msg));
