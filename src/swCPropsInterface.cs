@@ -113,11 +113,10 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
     {
         
         int rv = 0;
-        HWND__* tmpWnd = m_hostedHWnd;
-        if (tmpWnd != null)
+        if (m_hostedHWnd != null)
         {
             // IsWindow guards against a stale handle to a window that has been destroyed.
-            if (Module1.IsWindow(tmpWnd) != 0)
+            if (Module1.IsWindow(m_hostedHWnd) != 0)
             {
                 rv = Module1.IsWindowVisible(m_hostedHWnd);
             }
@@ -354,15 +353,13 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
     }
 
     /// <summary>
-    /// The only forwarder that checks the native interface for null; the pointer is read into a
-    /// local once before the check.
+    /// The only forwarder that checks the native interface for null.
     /// </summary>
     public virtual void refreshPage()
     {
-	    wfxCPropsInterface* interfaceLocal = m_wfxInterface;
-        if (interfaceLocal != null)
+        if (m_wfxInterface != null)
         {
-            Module1.cp(interfaceLocal);
+            Module1.cp(m_wfxInterface);
         }
     }
 
