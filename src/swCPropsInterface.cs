@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 // ReSharper disable once CheckNamespace
@@ -18,7 +17,7 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
     /// </summary>
     private HWND__* m_hostedHWnd;
 
-    #endregion // Clas members
+    #endregion // Class members
 
     public swCPropsInterface(wfxCPropsInterface* wfxInterface, HWND__* hostedHWnd)
     {
@@ -370,7 +369,7 @@ public unsafe class swCPropsInterface : customPropsManaged.ISwSession, IDisposab
     /// <summary>
     /// Has no body, so Dispose releases neither the native interface nor the window handle.
     /// </summary>
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
     }
 

@@ -1,7 +1,6 @@
 using Microsoft.VisualC;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
-using ATL;
 
 namespace ATL
 {
